@@ -1,0 +1,7 @@
+namespace ElbeRex.TemplateEngine
+{
+    public interface ITagHandler
+    {
+        void Process(TemplateEngineProvider manager, ref string line);
+    }
+}

@@ -1,0 +1,11 @@
+namespace ElbeRex.TemplateEngine
+{
+    public enum TemplateTagKind
+    {
+        None,
+        Text,
+        Comment,
+        NewLine,
+        CSharp
+    }
+}
