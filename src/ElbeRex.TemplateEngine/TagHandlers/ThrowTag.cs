@@ -21,7 +21,7 @@ namespace ElbeRex.TemplateEngine.Tags
             {
                 Regex reg = new Regex(string.Format("(<{0}:throw expression=\"([^\\\"]+)\" />)", manager.TagPrefix), manager.RegexOptions);
 
-                line = reg.Replace(text, string.Format("{0}\t\tthrow {1}", manager.IndentTabs, Global.GetAttributeValue("expression", text)));
+                line = reg.Replace(text, string.Format("{0}\t\tthrow {1};", manager.IndentTabs, Global.GetAttributeValue("expression", text)));
             }
         }
     }
