@@ -416,7 +416,7 @@ namespace ElbeRex.TemplateEngine
                 key = m.Groups[1].Value;
                 val = string.Empty;
 
-                if (!string.IsNullOrEmpty(key) && StaticVariables[key] != null)
+                if (!string.IsNullOrEmpty(key) && StaticVariables.ContainsKey(key) && StaticVariables[key] != null)
                 {
                     val = StaticVariables[key];
                 }
