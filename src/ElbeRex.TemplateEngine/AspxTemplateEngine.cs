@@ -433,9 +433,6 @@ namespace ElbeRex.TemplateEngine
             this.Cancelled = false;
             this.ProcessTime = DateTime.Now;
 
-            if (this.UseStopwatch)
-                this.AddNamespace("System.Diagnostics");
-
             bool significance = false;
 
             string templateString = Regex.Replace(this._TemplateString, @"</script>", string.Format("</{0}\" + {0}\"script>", this.TempFixString), RegexOptions);
@@ -448,6 +445,10 @@ namespace ElbeRex.TemplateEngine
             this.ProcessNamespace(ref templateString);
             this.ProcessImportant(ref templateString);
             this.ProcessSettings(ref templateString);
+
+            if (this.UseStopwatch)
+                this.AddNamespace("System.Diagnostics");
+
             this.ProcessStaticVariable(ref templateString);
 
             //处理文档中声明的绑定，
