@@ -45,7 +45,7 @@ namespace ElbeRex.TemplateEngine.Tests
         }
 
         [Fact]
-        public void TheCallersApplicationNamesThePageAndCannotReplaceBuiltInStaticVariables()
+        public void TheCallersApplicationNamesThePageAndBuiltInStaticVariablesCannotBeRemoved()
         {
             using (var folder = new TemplateFolder())
             {
