@@ -87,12 +87,10 @@ namespace ElbeRex.TemplateEngine.Tests
         {
             using (var folder = new TemplateFolder())
             {
-                var engine = folder.Engine(
+                string code = TemplateFolder.Code(folder.Page(
                     "<mte:setting name=\"usesde\" value=\"yes\" />",
                     "<mte:setting name=\"staticfilename\" value=\"index.html\" />",
-                    "<p>x</p>");
-                engine.Process();
-                string code = TemplateFolder.Code(engine.ResultDocument.ToString());
+                    "<p>x</p>"));
 
                 Assert.Contains("base.OnInit(e);\nthis.DynamicFileName = String.Empty;\nthis.StaticFileName = \"index.html\";\n"
                     + "if (this.ExecuteSDE() == false)\n{\nstring htmlDocument = this.CreateDocument();\n"
@@ -122,13 +120,11 @@ namespace ElbeRex.TemplateEngine.Tests
         {
             using (var folder = new TemplateFolder())
             {
-                var engine = folder.Engine(
+                string code = TemplateFolder.Code(folder.Page(
                     "<mte:setting name=\"usesde\" value=\"no\" />",
                     "<mte:setting name=\"useruntimehandler\" value=\"0\" />",
                     "<mte:setting name=\"usestopwatch\" value=\"false\" />",
-                    "<p>x</p>");
-                engine.Process();
-                string code = TemplateFolder.Code(engine.ResultDocument.ToString());
+                    "<p>x</p>"));
 
                 Assert.Contains("<%@ Page Language=\"C#\" AutoEventWireup=\"false\" EnableEventValidation=\"false\" EnableTheming=\"false\" EnableViewState=\"false\" %>", code);
                 Assert.Contains("base.OnInit(e);\nstring htmlDocument = this.CreateDocument();\nResponse.Write(htmlDocument);\n}", code);
