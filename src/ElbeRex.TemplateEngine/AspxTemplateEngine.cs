@@ -435,6 +435,7 @@ namespace ElbeRex.TemplateEngine
 
             bool significance = false;
 
+            string tempFixString = this.TempFixString;
             string templateString = Regex.Replace(this._TemplateString, @"</script>", string.Format("</{0}\" + {0}\"script>", this.TempFixString), RegexOptions);
             templateString = Regex.Replace(templateString, string.Format(@"[\t ]*?</?{0}:.+>", this.TagPrefix), "\r\n$0\r\n", RegexOptions);
 
@@ -445,6 +446,10 @@ namespace ElbeRex.TemplateEngine
             this.ProcessNamespace(ref templateString);
             this.ProcessImportant(ref templateString);
             this.ProcessSettings(ref templateString);
+
+            //模板中声明的临时修正字符串替换此前已用于转义和标记的修正字符串。
+            if (this.TempFixString != tempFixString)
+                templateString = templateString.Replace(tempFixString, this.TempFixString);
 
             if (this.UseStopwatch)
                 this.AddNamespace("System.Diagnostics");

@@ -83,6 +83,30 @@ namespace ElbeRex.TemplateEngine.Tests
         }
 
         [Fact]
+        public void TempFixStringSettingLeavesNoFixStringOrMarkerInThePage()
+        {
+            using (var folder = new TemplateFolder())
+            {
+                string code = TemplateFolder.Code(folder.Page(
+                    "<mte:setting name=\"tempfixstring\" value=\"[[a-fix-string-of-our-own]]\" />",
+                    "<p>body</p>",
+                    "<script>var x = \"{$2 * 3$}\";</script>",
+                    "<mte:important priority=\"1\">",
+                    "<p>first</p>",
+                    "</mte:important>"));
+
+                Assert.Contains("StringBuilder document = new StringBuilder();\n"
+                    + "// ------------------------- 优先运行的代码 开始 -------------------------\n"
+                    + "document.AppendLine(\"<p>first</p>\");\n"
+                    + "// ------------------------- 优先运行的代码 结束 -------------------------\n"
+                    + "document.AppendLine(\"<p>body</p>\");\n"
+                    + "document.AppendLine(\"<script>var x = \\\"\" + 2 * 3 + \"\\\";</\" + \"script>\");", code);
+                Assert.DoesNotContain("ElbeRex.TemplateEngine -->", code);
+                Assert.DoesNotContain("a-fix-string-of-our-own", code);
+            }
+        }
+
+        [Fact]
         public void UseSDEWithFileNamesSetsThemAndWritesTheStaticFile()
         {
             using (var folder = new TemplateFolder())
