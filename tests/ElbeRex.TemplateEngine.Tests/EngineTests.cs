@@ -22,6 +22,17 @@ namespace ElbeRex.TemplateEngine.Tests
                 File.WriteAllText(path, "<p>\u00e9t\u00e9</p>\r\n", Encoding.Unicode);
                 var unicode = new AspxTemplateEngine(path, Encoding.Unicode, "mte", folder.Root, ApplicationInfo.Empty);
                 Assert.Contains("<p>\u00e9t\u00e9</p>", unicode.TemplateString);
+
+                string bare = "mte-" + Guid.NewGuid().ToString("N") + ".html";
+                File.WriteAllText(bare, "<p>bare</p>\r\n");
+                try
+                {
+                    Assert.Contains("<p>bare</p>", new AspxTemplateEngine(bare, folder.Root, ApplicationInfo.Empty).TemplateString);
+                }
+                finally
+                {
+                    File.Delete(bare);
+                }
             }
         }
 

@@ -198,7 +198,7 @@ namespace ElbeRex.TemplateEngine
             TextEncoding = encoding;
             TagPrefix = tagPrefix;
             FileName = fileName;
-            RootPath = FileName.Substring(0, FileName.LastIndexOf(Path.DirectorySeparatorChar));
+            RootPath = Path.GetDirectoryName(FileName);
             if (String.IsNullOrEmpty(applicationPath)) throw new ArgumentNullException("applicationPath", "指定的模板根目录无效。");
             applicationPath = applicationPath.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
             ApplicationPath = applicationPath;
