@@ -129,6 +129,8 @@ namespace ElbeRex.TemplateEngine
                 text = this.ProcessHeaderTags(text, "link");
             }
 
+            this._TempNestting--;
+
             return text;
         }
 
@@ -151,7 +153,10 @@ namespace ElbeRex.TemplateEngine
             this._TempNestting++;
 
             if (this._TempNestting >= MaxNestting)
+            {
+                this._TempNestting--;
                 return text;
+            }
 
             string pathName;
             int lastPos;
@@ -193,6 +198,8 @@ namespace ElbeRex.TemplateEngine
                 text = text.Replace(m.Groups[0].Value, File.ReadAllText(currFile, TextEncoding));
                 text = this._ProcessChildSSI(text, result);
             }
+
+            this._TempNestting--;
 
             return text;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xunit;
 
@@ -89,6 +90,12 @@ namespace ElbeRex.TemplateEngine.Tests
 
                 Assert.Equal("<h1>head</h1>\n<h2>inner</h2>\n<p>foot</p>\n<!--#include file=\"missing.html\" -->", TemplateFolder.Code(engine.TemplateString));
                 Assert.Equal(new[] { engine.FileName, header, inner, footer }, engine.Files);
+
+                folder.Write("leaf.html", "<i>leaf</i>");
+                string[] siblings = Enumerable.Range(0, 12).Select(i => string.Format("<!--#include file=\"s{0}.html\" -->", i)).ToArray();
+                for (int i = 0; i < siblings.Length; i++)
+                    folder.Write(string.Format("s{0}.html", i), "<!--#include file=\"leaf.html\" -->");
+                Assert.DoesNotContain("#include", folder.Engine(siblings).TemplateString);
             }
         }
 
