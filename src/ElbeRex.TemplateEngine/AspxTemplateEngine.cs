@@ -398,7 +398,7 @@ namespace ElbeRex.TemplateEngine
             string expression;
             foreach (Match m in matches)
             {
-                expression = m.Groups[1].Value.Replace("\"", TempFixString + "\"");
+                expression = m.Groups[1].Value.Replace("\\", TempFixString + "\\").Replace("\"", TempFixString + "\"");
                 expression = string.Format("{1}\" + {0} + {1}\"", expression, TempFixString);
 
                 templateString = templateString.Replace(m.Groups[0].Value, expression);
@@ -659,7 +659,7 @@ namespace ElbeRex.TemplateEngine
                             this._ResultDocument.AppendLine(line);
                             break;
                         case TemplateTagKind.Text:
-                            this._ResultDocument.AppendLine(string.Format("{0}\t\tdocument.AppendLine(\"{1}\");", this.IndentTabs, line.Replace("\"", "\\\"")));
+                            this._ResultDocument.AppendLine(string.Format("{0}\t\tdocument.AppendLine(\"{1}\");", this.IndentTabs, line.Replace("\\", "\\\\").Replace("\"", "\\\"")));
                             break;
                     }
                 }
@@ -703,6 +703,7 @@ namespace ElbeRex.TemplateEngine
             this._ResultDocument.Replace(this._TempCommentaryPrefix, "// ");
 
             this._ResultDocument.Replace(string.Format("{0}\\\"", this.TempFixString), "\"");
+            this._ResultDocument.Replace(string.Format("{0}\\\\", this.TempFixString), "\\");
 
             this._ResultDocument.Replace(string.Format("*{0}$", this.TempFixString), "{$").Replace(string.Format("${0}*", this.TempFixString), "$}");
             this._ResultDocument.Replace(string.Format("*{0}#", this.TempFixString), "{#").Replace(string.Format("#{0}*", this.TempFixString), "#}");

@@ -16,7 +16,8 @@ namespace ElbeRex.TemplateEngine.Tests
                     "<mte:addstaticvar name=\"Site\" value=\"My Site\" />",
                     "<h1 class=\"t\">{#Site#} {#Owner#} {$DateTime.Now.Year$}</h1>",
                     "<p>{#TemplateEngine.Version#} {#Application.Name#} \\{$kept$} \\{#kept#}</p>",
-                    "<script>var s = \"{$Title.Replace(\"a\", \"b\")$}\";</script>");
+                    "<script>var s = \"{$Title.Replace(\"a\", \"b\")$}\";</script>",
+                    "<p>C:\\web {$Path.Replace(\"\\\\\", \"/\")$}</p>");
                 engine.StaticVariables.Add("Owner", "Me");
                 engine.Process();
                 string code = TemplateFolder.Code(engine.ResultDocument.ToString());
@@ -26,6 +27,7 @@ namespace ElbeRex.TemplateEngine.Tests
                 Assert.Contains("document.AppendLine(\"<h1 class=\\\"t\\\">My Site Me \" + DateTime.Now.Year + \"</h1>\");", code);
                 Assert.Contains("document.AppendLine(\"<p>2.0.0.0 ElbeRex TemplateEngine For Asp.Net(C#) {$kept$} {#kept#}</p>\");", code);
                 Assert.Contains("document.AppendLine(\"<script>var s = \\\"\" + Title.Replace(\"a\", \"b\") + \"\\\";</\" + \"script>\");", code);
+                Assert.Contains("document.AppendLine(\"<p>C:\\\\web \" + Path.Replace(\"\\\\\", \"/\") + \"</p>\");", code);
                 Assert.EndsWith("return document.ToString();\n}\n</script>", code);
                 Assert.DoesNotContain("mte:", code);
             }
