@@ -579,7 +579,7 @@ namespace ElbeRex.TemplateEngine
 
             string line;
             string handleLine;
-            bool federal;
+            bool isEndTag;
 
             //标记代码行
             foreach (string text in lines)
@@ -601,7 +601,7 @@ namespace ElbeRex.TemplateEngine
                 }
 
                 //判断该行是否是 C# 标记行或文本行。
-                federal = false;
+                isEndTag = false;
                 if (handleLine.StartsWith(this.TagStart))
                 {
                     this.TagKind = TemplateTagKind.CSharp;
@@ -610,7 +610,7 @@ namespace ElbeRex.TemplateEngine
                 {
                     this.TagKind = TemplateTagKind.CSharp;
 
-                    federal = true;
+                    isEndTag = true;
                 }
                 else
                     this.TagKind = TemplateTagKind.Text;
@@ -620,7 +620,7 @@ namespace ElbeRex.TemplateEngine
                 {
                     if (this.IsCommentary)
                     {
-                        if (federal)
+                        if (isEndTag)
                             this.TagHandlers["comment"].Process(this, ref line);
 
                         this.TagKind = TemplateTagKind.Comment;
