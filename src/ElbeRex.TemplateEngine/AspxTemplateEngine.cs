@@ -440,7 +440,7 @@ namespace ElbeRex.TemplateEngine
             this.Cancelled = false;
             this.ProcessTime = DateTime.Now;
 
-            bool significance = false;
+            bool needsEmptyLine = false;
 
             string tempFixString = this.TempFixString;
             string templateString = Regex.Replace(this._TemplateString, @"</script>", string.Format("</{0}\" + {0}\"script>", this.TempFixString), RegexOptions);
@@ -675,21 +675,21 @@ namespace ElbeRex.TemplateEngine
             {
                 this._ResultDocument.AppendLine("\t\tthis.Runningwatch.Stop();");
 
-                significance = true;
+                needsEmptyLine = true;
             }
 
             if (this.UseRuntimeHandler)
             {
                 this._ResultDocument.AppendLine("\t\tthis.EndCreateDocument(ref document);");
 
-                significance = true;
+                needsEmptyLine = true;
             }
 
             //在记录秒表之后返回空一行。
-            if (significance)
+            if (needsEmptyLine)
             {
                 this._ResultDocument.AppendLine(string.Empty);
-                significance = false;
+                needsEmptyLine = false;
             }
 
             this._ResultDocument.AppendLine("\t\treturn document.ToString();");
