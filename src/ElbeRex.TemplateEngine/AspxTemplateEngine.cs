@@ -145,7 +145,7 @@ namespace ElbeRex.TemplateEngine
             Regex reg = new Regex("<!--#include file=\"([^\"]+?)\" -->", RegexOptions);
             MatchCollection matches = reg.Matches(text);
 
-            string result = string.Empty;
+            string currPath = string.Empty;
 
             string currFile = string.Empty;
 
@@ -172,15 +172,15 @@ namespace ElbeRex.TemplateEngine
 
                 if (lastPos == -1)
                 {
-                    result = path;
-                    currFile = Path.Combine(result, pathName);
+                    currPath = path;
+                    currFile = Path.Combine(currPath, pathName);
                 }
                 else
                 {
                     lastPos += 1;
 
-                    result = Path.Combine(path, pathName.Substring(0, lastPos));
-                    currFile = Path.Combine(result, pathName.Substring(lastPos, (pathName.Length - lastPos)));
+                    currPath = Path.Combine(path, pathName.Substring(0, lastPos));
+                    currFile = Path.Combine(currPath, pathName.Substring(lastPos, (pathName.Length - lastPos)));
                 }
 
                 file = new FileInfo(currFile);
@@ -196,7 +196,7 @@ namespace ElbeRex.TemplateEngine
                 }
 
                 text = text.Replace(m.Groups[0].Value, File.ReadAllText(currFile, TextEncoding));
-                text = this._ProcessChildSSI(text, result);
+                text = this._ProcessChildSSI(text, currPath);
             }
 
             this._TempNestting--;
