@@ -17,8 +17,7 @@ namespace ElbeRex.TemplateEngine.Tags
             {
                 manager.TagKind = TemplateTagKind.Comment;
                 manager.IsCommentary = true;
-                bool result = Global.ToBoolean(Global.GetAttributeValue("autoremove", line));
-                manager.AutoRemoveCommentary = result;
+                manager.AutoRemoveCommentary = Global.ToBoolean(Global.GetAttributeValue("autoremove", line));
                 line = string.Empty;
             }
             if (text == string.Format("{0}comment>", manager.TagEnd))
