@@ -14,8 +14,6 @@ namespace ElbeRex.TemplateEngine
 
         static Global()
         {
-            Version = new Version("2.0.0.0");
-            ProductDate = DateTime.MinValue;
             RegexOptions = RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.Singleline;
 
             //
